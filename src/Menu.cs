@@ -264,9 +264,7 @@ public class Menu : MonoBehaviour
 
     public void SwitchEffects(bool state)
     {
-        // The toggle means effects on, while the stored key means disabled, so the stored value is
-        // the reverse of DisableEffects.
-        DisableEffects = !state;
+        DisableEffects = state;
         cam.allowHDR = !DisableEffects;
         cam.GetComponent<BloomOptimized>().enabled = !DisableEffects;
         p.EcoMode(DisableEffects);

@@ -1,9 +1,14 @@
 // The helper the tests share: it resets the engine and the game's static state, puts a job's
 // objects in place as its scene would hold them, and runs frames.
 using System.Reflection;
+using System.Runtime.InteropServices;
+using Colorful;
 using com.brirevio.ad;
 using StandIn;
 using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -29,11 +34,12 @@ public static class Game
         Host.scenes = new[] { "Logo", "Menu", "LevelSelect" }.Concat(Enumerable.Range(1, 48).Select(i => i.ToString())).Append("Infinity").ToArray();
     }
 
-    // An inactive object: its components get their inspector values before Awake, as a scene's do.
+    // A root starts inactive, so that its components get their inspector values before Awake, as a
+    // scene's do; a child follows its parent.
     public static GameObject Obj(string name, string tag = "Untagged", Vector3 at = default, Transform parent = null)
     {
         var g = new GameObject(name) { tag = tag };
-        g.SetActive(false);
+        g.SetActive(parent != null);
         g.transform.parent = parent;
         g.transform.position = at;
         return g;
@@ -54,6 +60,23 @@ public static class Game
 
     public static void Run(float seconds) => Host.Run(seconds);
 
+    [DllImport("libc")] static extern int dup(int fd);
+    [DllImport("libc")] static extern int dup2(int fd, int to);
+
+    // What the native stand-in prints while the action runs.
+    public static string Native(Action act)
+    {
+        string file = Path.GetTempFileName();
+        using (var f = File.OpenHandle(file, FileMode.Create, FileAccess.Write))
+        {
+            int saved = dup(1);
+            dup2((int)f.DangerousGetHandle(), 1);
+            try { act(); }
+            finally { dup2(saved, 1); }
+        }
+        return File.ReadAllText(file);
+    }
+
     // The kept objects the menu creates: LevelManager with the progress, and the music.
     public static LevelManager Managers()
     {
@@ -67,5 +90,77 @@ public static class Game
         var lm = g.Add<LevelManager>(l => l.gamedata = data);
         g.On();
         return lm;
+    }
+
+    public static Camera Cam()
+    {
+        var g = Obj("Camera", "MainCamera", new Vector3(0, 10, 0));
+        g.Add<Pixelate>().enabled = false;
+        g.Add<BloomOptimized>();
+        g.Add<Antialiasing>();
+        var c = g.Add<Camera>();
+        g.On();
+        return c;
+    }
+
+    // The orb: Player with its body, collider, trail, light, burst prefab, timer and path hint.
+    public static Player Orb(Vector3 at = default, bool menu = false)
+    {
+        var g = Obj("Player", "Player", at);
+        g.Add<Rigidbody>();
+        g.Add<SphereCollider>();
+        var trail = Obj("Trail", parent: g.transform);
+        trail.Add<Renderer>();
+        var p = g.Add<Player>(x => { x.menu = menu; x.PTrail = trail.Add<ParticleSystem>(); x.l = g.Add<Light>(); x.EcoTailMat = new Material(); x.TailMat = new Material(); });
+        p.particles = Obj("Burst");
+        p.Timer = Obj("Timer", parent: g.transform);
+        p.Timer.SetActive(false);
+        p.TooltipPath = Obj("Path");
+        return p;
+    }
+
+    // The Menu scene with its toggles wired as the scene wires them, and the menu orb.
+    public static Menu MenuScene(params Vector3[] enemies)
+    {
+        Host.Open("Menu");
+        Managers();
+        var cam = Cam();
+        var orb = Orb(menu: true);
+        var way = Obj("Waypoints");
+        foreach (var at in new[] { (3, 0), (0, 4), (-3, 0), (0, -4), (9, 0), (1, 0) })
+            Obj("Point", at: new Vector3(at.Item1, 0, at.Item2), parent: way.transform);
+        var shield = Obj("Shield", parent: orb.transform);
+        shield.Add<NavMeshObstacle>();
+        orb.gameObject.Add<MenuController>(c => { c.Waypoint = way.transform; c.LightShield = shield.Add<ParticleSystem>(); });
+        var g = Obj("Menu", "Menu");
+        g.Add<Animator>();
+        Toggle T(string name) => Obj(name, parent: g.transform).Add<Toggle>();
+        var colours = Obj("Colours", parent: g.transform);
+        for (int i = 0; i < 5; i++)
+        {
+            int colour = i - 2;
+            T("Colour").transform.parent = colours.transform;
+            colours.transform.GetChild(i).GetComponent<Toggle>().onValueChanged.AddListener(_ => orb.ChangeColor(colour));
+        }
+        var m = g.Add<Menu>(x =>
+        {
+            (x.audioT, x.effectsT, x.EcoT, x.RetroT, x.TimerT) = (T("Music"), T("Effects"), T("Eco"), T("Retro"), T("Timer"));
+            (x.cam, x.p, x.ColourToggle) = (cam, orb, colours.transform);
+            x.DifficultIm = Obj("Difficulty", parent: g.transform).Add<RectTransform>();
+            x.DifText = T("Label").gameObject.Add<Text>();
+            (x.chineeseName, x.englishName, x.TipsPanel, x.title) = (Obj("Name"), Obj("Name"), Obj("Tips"), Obj("Title").On());
+        });
+        m.audioT.onValueChanged.AddListener(m.SwitchMusic);
+        m.effectsT.onValueChanged.AddListener(m.SwitchEffects);
+        m.EcoT.onValueChanged.AddListener(m.ChangeFPSLimit);
+        m.RetroT.onValueChanged.AddListener(m.SwitchRetro);
+        m.TimerT.onValueChanged.AddListener(m.ChangeTimerState);
+        foreach (var at in enemies)
+            Obj("Enemy", "Enemy", at).On();
+        way.On();
+        orb.gameObject.On();
+        g.On();
+        Host.Frame();
+        return m;
     }
 }
