@@ -163,4 +163,24 @@ public static class Game
         Host.Frame();
         return m;
     }
+
+    // The LevelSelect scene: 48 "Level" buttons (label on the button, tick on child 0) in no order.
+    public static LevelSelect LevelSelectScene()
+    {
+        Host.Open("LevelSelect");
+        var lm = GameObject.FindGameObjectWithTag("LevelManager")?.GetComponent<LevelManager>() ?? Managers();
+        foreach (int i in Enumerable.Range(1, 48).OrderBy(i => i % 7))
+        {
+            var b = Obj(i.ToString(), "Level");
+            Obj("Tick", parent: b.transform).Add<Image>();
+            b.Add<Text>().text = i.ToString();
+            b.On();
+        }
+        var g = Obj("LevelSelect");
+        g.Add<Animator>().currentClip = new AnimationClip { length = 0.5f };
+        var s = g.Add<LevelSelect>(x => { x.gamedata = lm.gamedata; x.AdPopup = Obj("AdPopup").Add<EasyTween>(); });
+        g.On();
+        Host.Frame();
+        return s;
+    }
 }
