@@ -274,7 +274,7 @@ public class GameManager : MonoBehaviour
         {
             Application.targetFrameRate = 60;
         }
-        if (!Menu.DisableEffects)
+        if (Menu.DisableEffects)
         {//Если слетают эффекты
             lowfpslevels = 0;
         }

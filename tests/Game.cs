@@ -41,7 +41,7 @@ public static class Game
         var g = new GameObject(name) { tag = tag };
         g.SetActive(parent != null);
         g.transform.parent = parent;
-        g.transform.position = at;
+        g.transform.localPosition = at;
         return g;
     }
 
@@ -115,7 +115,10 @@ public static class Game
         p.particles = Obj("Burst");
         p.Timer = Obj("Timer", parent: g.transform);
         p.Timer.SetActive(false);
-        p.TooltipPath = Obj("Path");
+        p.TooltipPath = Obj("Path", parent: g.transform);
+        p.TooltipPath.SetActive(false);
+        var agent = p.TooltipPath.Add<NavMeshAgent>();
+        p.TooltipPath.Add<TooltipAgent>(t => (t.a, t.p1, t.p2) = (agent, p.TooltipPath.Add<ParticleSystem>(), Obj("P2", parent: p.TooltipPath.transform).Add<ParticleSystem>()));
         return p;
     }
 
@@ -182,5 +185,46 @@ public static class Game
         g.On();
         Host.Frame();
         return s;
+    }
+
+    // A level as the game reaches it: through LevelSelect, which fills LevelManager's levels; the
+    // scene (camera, key, exit door, GameManager, orb) is built again on every load of a level.
+    public static GameManager LevelScene(int n)
+    {
+        LevelSelectScene();
+        Host.sceneBuilder = name => { if (int.TryParse(name, out _)) BuildLevel(); };
+        Host.Open(n.ToString());
+        return GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+    }
+
+    static void BuildLevel()
+    {
+        Cam();
+        var key = Obj("Key", "Key", new Vector3(3, 0, 0));
+        key.Add<BoxCollider>().isTrigger = true;
+        key.Add<Key>();
+        Obj("Mark", parent: key.transform);
+        key.On();
+        var exit = Obj("Exit", "Exit", new Vector3(6, 0, 0));
+        exit.Add<BoxCollider>(c => (c.isTrigger, c.enabled) = (true, false));
+        Obj("Light", parent: exit.transform).Add<Projector>().fieldOfView = 0;
+        exit.Add<ExitDoor>();
+        exit.On();
+        var g = Obj("GameManager", "GameManager");
+        g.Add<Animator>();
+        g.Add<GameManager>(x => (x.tips1, x.tips2, x.WatchIcon, x.LevelName) = (Obj("Tips"), Obj("Tips"), Obj("Watch").Add<Image>(), g.Add<Text>()));
+        g.On();
+        var p = Orb();
+        p.speed = 0;
+        p.gameObject.On();
+    }
+
+    public static GameObject Block(string tag, Vector3 at, bool body = false)
+    {
+        var g = Obj(tag, tag, at);
+        g.Add<BoxCollider>();
+        if (body)
+            g.Add<Rigidbody>().isKinematic = true;
+        return g.On();
     }
 }

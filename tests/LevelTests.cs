@@ -1,0 +1,214 @@
+using StandIn;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.SceneManagement;
+using UnityStandardAssets.ImageEffects;
+using Xunit;
+
+public class LevelTests
+{
+    static GameObject Orb => GameObject.FindGameObjectWithTag("Player");
+    static LevelManager Lm => GameObject.FindGameObjectWithTag("LevelManager").GetComponent<LevelManager>();
+    static Animator Anim => GameObject.FindGameObjectWithTag("GameManager").GetComponent<Animator>();
+
+    public static Enemy MakeEnemy(Vector3 at)
+    {
+        var g = Game.Obj("Enemy", "Enemy", at);
+        g.Add<BoxCollider>();
+        g.Add<Rigidbody>().isKinematic = true;
+        g.Add<NavMeshAgent>().speed = 1;
+        Game.Obj("Glow", parent: g.transform).Add<ParticleSystem>();
+        var e = g.Add<Enemy>(x => x.particles = Game.Obj("Burst"));
+        g.On();
+        return e;
+    }
+
+    [Fact]
+    public void TouchRightButtonAndAxesSteerTheOrb()
+    {
+        Game.Reset();
+        Game.LevelScene(1);
+        Game.Run(0.6f);
+        // 384 pixels are 2 world units: orthographic size 5 over a 1920-pixel-high screen.
+        Host.mouseHeld[0] = true;
+        Host.mousePosition = new Vector3(540, 576, 0);
+        Host.Run(0.06f);
+        Assert.InRange(Orb.GetComponent<Rigidbody>().velocity.z, -1f, -0.1f);
+        Game.Run(2);
+        Assert.Equal(-2, Orb.transform.position.z, 0.2);
+        Host.mouseHeld[0] = false;
+        Host.mouseDown[1] = true;
+        Host.mousePosition = new Vector3(924, 576, 0);
+        Game.Run(2);
+        Assert.Equal(2, Orb.transform.position.x, 0.2);
+        Host.mouseDown[1] = true;
+        Host.axes["Horizontal"] = -1;
+        Game.Run(1);
+        Assert.True(Orb.transform.position.x < -1);
+    }
+
+    [Fact]
+    public void KeyOpensTheDoorAndTheExitCompletesTheLevelAndOpensTheNext()
+    {
+        Game.Reset();
+        Game.LevelScene(5);
+        Game.Run(0.6f);
+        Host.axes["Horizontal"] = 1;
+        Game.Run(1);
+        var door = GameObject.FindGameObjectWithTag("Exit");
+        Assert.Null(GameObject.FindGameObjectWithTag("Key"));
+        Assert.True(door.GetComponent<Collider>().enabled);
+        Game.Run(3);
+        Assert.True(door.GetComponentInChildren<Projector>().fieldOfView >= 28);
+        Assert.Equal(6, Orb?.transform.position.x ?? 6, 0.5);
+        Assert.Contains("next", Anim.triggers);
+        Game.Reset(keepSave: true);
+        var data = Game.Managers().gamedata.data.levelsData;
+        Assert.True(data[4].completed && data[5].opened && !data[6].opened);
+    }
+
+    [Fact]
+    public void NextRestartAndBackLoadTheirScenes()
+    {
+        Game.Reset();
+        var gm = Game.LevelScene(5);
+        Host.Frame();
+        gm.LoadNextLevel();
+        Host.Frame();
+        Assert.Equal("6", SceneManager.GetActiveScene().name);
+        Host.Frame();
+        GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>().RestartLevel();
+        Host.Frame();
+        Assert.Equal("6", SceneManager.GetActiveScene().name);
+        Host.Frame();
+        Lm.failCount = 2;
+        GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>().BackToMenu();
+        Host.Frame();
+        Assert.Equal(("LevelSelect", 0), (SceneManager.GetActiveScene().name, Lm.failCount));
+    }
+
+    [Fact]
+    public void DeathsFadeTheLightAndFailCountsTipsAdsAndRetry()
+    {
+        Game.Reset();
+        var gm = Game.LevelScene(5);
+        Game.Block("Spike", Vector3.zero);
+        Host.Frame();
+        Assert.True(Orb.GetComponent<Rigidbody>().isKinematic && !Orb.GetComponent<Collider>().enabled);
+        Assert.NotNull(GameObject.Find("Burst(Clone)"));
+        Game.Run(1);
+        Assert.Equal(1, Lm.failCount);
+        Assert.True(gm.WatchIcon.gameObject.activeSelf && !gm.tips1.activeSelf);
+        Assert.Contains("retry", Anim.triggers);
+
+        Lm.failCount = 2;
+        gm.RestartLevel();
+        Host.Frame();
+        gm = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+        Audio.Instance.SwitchMusicClip();
+        Game.Block("Enemy", Vector3.zero);
+        Game.Run(0.2f);
+        Assert.Equal(1, Orb.GetComponent<Rigidbody>().drag);
+        Assert.True(Orb.GetComponent<Light>().range < 10);
+        Game.Run(1);
+        Assert.True(Lm.failCount == 3 && gm.tips1.activeSelf && gm.tips2.activeSelf);
+        Assert.DoesNotContain(Host.log, l => l.StartsWith("SuperSDK.instl"));
+        Assert.Equal("normal", Audio.Instance.GetComponent<AudioSource>().clip.name);
+        Lm.failCount = 3;
+        gm.Fail();
+        Assert.Contains("SuperSDK.instl YOUR_INTERSTITIAL_AD_ID", Host.log);
+    }
+
+    [Fact]
+    public void SkipAsksForAVideoOnlyWhenTheNextLevelIsLocked()
+    {
+        Game.Reset();
+        var gm = Game.LevelScene(5);
+        Host.Frame();
+        gm.Skip();
+        Assert.Contains("SuperSDK.video YOUR_VIDEO_AD_ID", Host.log);
+        Assert.Equal(new[] { "skip" }, Anim.triggers);
+        Lm.ADCallBack();
+        Assert.Single(Anim.triggers);
+        Lm.gamedata.data.levelsData[5].opened = true;
+        Host.log.Clear();
+        gm.Skip();
+        Assert.Equal(2, Anim.triggers.Count);
+        Assert.Empty(Host.log);
+    }
+
+    [Fact]
+    public void RestartWithTooltipWalksThePathHintToKeyAndExitOnce()
+    {
+        Game.Reset();
+        var gm = Game.LevelScene(5);
+        Host.Frame();
+        gm.RestartWithTooltip();
+        Assert.Contains("frestart", Anim.triggers);
+        gm.RestartLevel();
+        Host.Frame();
+        var hint = Orb.GetComponent<Player>().TooltipPath;
+        Assert.True(hint.activeSelf && hint.transform.parent == null);
+        Game.Run(1.8f);
+        Assert.Equal(50, hint.GetComponent<ParticleSystem>().emission.rate.constant, 0);
+        Assert.Equal(new Vector3(3, 1, 0), hint.GetComponent<NavMeshAgent>().destination);
+        Game.Run(3);
+        Assert.Equal(new Vector3(6, 1, 0), hint.GetComponent<NavMeshAgent>().destination);
+        Game.Run(4);
+        Assert.False(hint.activeSelf || hint.GetComponent<ParticleSystem>().emission.enabled);
+        GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>().RestartLevel();
+        Host.Frame();
+        Assert.False(Orb.GetComponent<Player>().TooltipPath.activeSelf);
+    }
+
+    [Fact]
+    public void EnemySeesChasesWandersDiesOnSpikeAndStopsWhenTheOrbDies()
+    {
+        Game.Reset();
+        Game.LevelScene(5);
+        var e = MakeEnemy(new Vector3(0, 0, 5.5f));
+        var agent = e.GetComponent<NavMeshAgent>();
+        var music = Audio.Instance.GetComponent<AudioSource>();
+        Game.Run(0.2f);
+        Assert.Equal(new Vector3(0, 0, 0), agent.destination);
+        Game.Run(0.2f);
+        Assert.Equal(Orb.transform.position, agent.destination);
+        Assert.StartsWith("danger", music.clip.name);
+        Game.Block("Obstacle", new Vector3(0, 0, 2));
+        Game.Run(2.2f);
+        Assert.Equal((0.25f, 1f, "normal"), (agent.speed, agent.acceleration, music.clip.name));
+        Assert.InRange(Vector3.Distance(agent.destination, e.transform.position), 1.5, 2.9);
+        Game.Block("Spike", e.transform.position);
+        Host.Frame();
+        Assert.False(e.gameObject.activeSelf);
+        Assert.NotNull(GameObject.Find("Burst(Clone)"));
+
+        e = MakeEnemy(new Vector3(4, 0, -3));
+        agent = e.GetComponent<NavMeshAgent>();
+        Game.Run(0.5f);
+        Assert.Equal(Orb.transform.position, agent.destination);
+        Game.Block("Enemy", Orb.transform.position);
+        Game.Run(2.2f);
+        Assert.Equal(0.25f, agent.speed);
+    }
+
+    [Fact]
+    public void LowFrameRateCutsAntialiasingThenEffectsAndStoresItAfterFourLevels()
+    {
+        Game.Reset();
+        Menu.Retro = true;
+        var gm = Game.LevelScene(5);
+        Lm.SetSettingsKey("EffectsDisable", false);
+        for (int level = 0; level < 4; level++)
+        {
+            Host.Run(3.5f, 0.05f);
+            var cam = Camera.main;
+            Assert.True(cam.GetComponent<Colorful.Pixelate>().enabled);
+            Assert.False(cam.GetComponent<Antialiasing>().enabled || cam.GetComponent<BloomOptimized>().enabled || cam.allowHDR);
+            Assert.Equal(level == 3, Lm.GetSettingsKey("EffectsDisable"));
+            GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>().RestartLevel();
+            Host.Frame();
+        }
+        Assert.True(Menu.DisableEffects);
+    }
+}
