@@ -15,9 +15,7 @@ public class LocalMovement : MonoBehaviour {
 	void Start ()
     {
         StartPosition = transform.localPosition;
-        // Keeps y at the world height while movement uses local position, so the two agree only
-        // when the parent sits at zero height.
-        ToPosition = new Vector3(ToPosition.x, transform.position.y, ToPosition.z);
+        ToPosition = new Vector3(ToPosition.x, transform.localPosition.y, ToPosition.z);
 	}
 
     void OnDrawGizmosSelected()

@@ -16,6 +16,8 @@ public class RigidBox : MonoBehaviour      //Этот скрипт ставит�
 
     void OnCollisionStay(Collision collision)
     {
+        if ((collision.collider.tag == "Player" || collision.collider.tag == "Box") && !entered)
+            StartCoroutine(OnEnter());
     }
 
     void OnCollisionExit(Collision collision)

@@ -189,15 +189,15 @@ public static class Game
 
     // A level as the game reaches it: through LevelSelect, which fills LevelManager's levels; the
     // scene (camera, key, exit door, GameManager, orb) is built again on every load of a level.
-    public static GameManager LevelScene(int n)
+    public static GameManager LevelScene(int n, Action<Player> orb = null)
     {
         LevelSelectScene();
-        Host.sceneBuilder = name => { if (int.TryParse(name, out _)) BuildLevel(); };
+        Host.sceneBuilder = name => { if (int.TryParse(name, out _)) BuildLevel(orb); };
         Host.Open(n.ToString());
         return GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
     }
 
-    static void BuildLevel()
+    static void BuildLevel(Action<Player> orb)
     {
         Cam();
         var key = Obj("Key", "Key", new Vector3(3, 0, 0));
@@ -216,13 +216,14 @@ public static class Game
         g.On();
         var p = Orb();
         p.speed = 0;
+        orb?.Invoke(p);
         p.gameObject.On();
     }
 
-    public static GameObject Block(string tag, Vector3 at, bool body = false)
+    public static GameObject Block(string tag, Vector3 at, bool body = false, Vector3? size = null)
     {
         var g = Obj(tag, tag, at);
-        g.Add<BoxCollider>();
+        g.Add<BoxCollider>().size = size ?? Vector3.one;
         if (body)
             g.Add<Rigidbody>().isKinematic = true;
         return g.On();

@@ -36,7 +36,7 @@ namespace UnityEngine
                     if (value)
                         m.Enable();
                     else
-                        m.Message("OnDisable");
+                        m.Disable();
                 }
             }
         }
@@ -45,7 +45,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         static readonly ConcurrentDictionary<(Type, string), MethodInfo> methods = new ConcurrentDictionary<(Type, string), MethodInfo>();
-        [NonSerialized] internal bool awoken, started;
+        [NonSerialized] internal bool awoken, started, live;
 
         internal bool Message(string name, object arg = null)
         {
@@ -78,12 +78,13 @@ namespace UnityEngine
                 awoken = true;
                 Message("Awake");
             }
-            if (enabled && !destroyed && gameObject.activeInHierarchy)
+            if (enabled && !destroyed && !live && gameObject.activeInHierarchy)
                 Enable();
         }
 
         internal void Enable()
         {
+            live = true;
             Message("OnEnable");
             if (!started && !Host.pendingStarts.Contains(this))
                 Host.pendingStarts.Add(this);
@@ -91,9 +92,15 @@ namespace UnityEngine
 
         internal void Deactivate()
         {
-            if (enabled && awoken)
-                Message("OnDisable");
+            Disable();
             Host.coroutines.RemoveAll(c => c.owner == this);
+        }
+
+        internal void Disable()
+        {
+            if (live)
+                Message("OnDisable");
+            live = false;
         }
 
         public Coroutine StartCoroutine(IEnumerator routine)

@@ -1,0 +1,180 @@
+using StandIn;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
+using Xunit;
+
+public class PartsTests
+{
+    static Laser MakeLaser(Vector3 at, float yaw, int limit = 10)
+    {
+        var g = Game.Obj("Laser", at: at);
+        g.transform.rotation = Quaternion.Euler(0, yaw, 0);
+        g.Add<LineRenderer>();
+        var l = g.Add<Laser>(x => x.laserLimit = limit);
+        g.On();
+        return l;
+    }
+
+    static Vector3[] Beam(Laser l) => Enumerable.Range(0, l.GetComponent<LineRenderer>().positionCount).Select(l.GetComponent<LineRenderer>().GetPosition).ToArray();
+
+    [Fact]
+    public void LaserReflectsStopsKillsAndFades()
+    {
+        Game.Reset();
+        Game.LevelScene(5);
+        Game.Block("Obstacle", new Vector3(2, 0, -20), size: new Vector3(1, 1, 20));
+        Game.Block("Obstacle", new Vector3(-2, 0, -20), size: new Vector3(1, 1, 20));
+        var zigzag = MakeLaser(new Vector3(0, 0, -25), 45, 3);
+        Game.Block("Level", new Vector3(10, 0, -22));
+        var absorbed = MakeLaser(new Vector3(10, 0, -25), 0);
+        Game.Block("Obstacle", new Vector3(20, 0, -22));
+        var headOn = MakeLaser(new Vector3(20, 0, -25), 0);
+        var enemy = LevelTests.MakeEnemy(new Vector3(30, 0, -22));
+        MakeLaser(new Vector3(30, 0, -25), 0);
+        Host.Frame();
+        Assert.Equal(10, Beam(zigzag).Length);
+        Assert.Equal(new Vector3(-1.5f, 0, -20.5f), Beam(zigzag)[6]);
+        Assert.Equal(new Vector3(10, 0, -22.5f), Beam(absorbed).Last());
+        Assert.Equal(4, Beam(headOn).Length);
+        Assert.False(enemy.gameObject.activeSelf);
+
+        zigzag.ChangeState();
+        Game.Run(0.2f);
+        Assert.Equal((false, 0f), (zigzag.active, zigzag.GetComponent<LineRenderer>().startWidth));
+        zigzag.ChangeState();
+        Game.Run(0.2f);
+        Assert.Equal((true, 0.1f), (zigzag.active, zigzag.GetComponent<LineRenderer>().startWidth));
+
+        MakeLaser(new Vector3(0, 0, -3), 0);
+        Game.Run(1);
+        Assert.Equal(1, GameObject.FindGameObjectWithTag("LevelManager").GetComponent<LevelManager>().failCount);
+    }
+
+    [Fact]
+    public void FloorButtonMovesTurnsAndSwitchesLasersOnFirstArrivalAndLastDeparture()
+    {
+        Game.Reset();
+        var gate = Game.Obj("Gate").On();
+        var pile = gate.Add<PileMove>(p => p.speed = 0);
+        var door = Game.Obj("Door").On();
+        var laser = MakeLaser(new Vector3(0, 0, 10), 0);
+        var button = Game.Obj("Button", at: new Vector3(5, 0, 0));
+        button.Add<BoxCollider>().isTrigger = true;
+        button.Add<FloorButton>(b =>
+        {
+            b.objects[0] = new FloorButton.MovebleObject { obj = gate.transform, axisX = true, distantion = 2, speed = 4, waiting = 0.5f };
+            b.rot = new[] { new FloorButton.RotatableObkects { obj = door.transform, left = true, angle = 90, speed = 180 } };
+            b.lasers = new[] { laser };
+        });
+        button.On();
+        Host.Frame();
+        var box = Game.Block("Box", new Vector3(5, 0, 0), body: true);
+        var enemy = Game.Block("Enemy", new Vector3(5, 0, 0), body: true);
+        Game.Run(0.3f);
+        Assert.False(pile.enabled);
+        Assert.False(laser.active);
+        Game.Run(0.5f);
+        Assert.Equal(2, gate.transform.position.x, 0.01);
+        Assert.Equal(270, door.transform.eulerAngles.y, 0.1);
+        Game.Run(1);
+        Assert.Equal(0, gate.transform.position.x, 0.01);
+        Assert.True(pile.enabled);
+        box.SetActive(false);
+        Game.Run(0.3f);
+        Assert.False(laser.active);
+        enemy.transform.position = new Vector3(9, 0, 0);
+        Game.Run(0.3f);
+        Assert.True(laser.active);
+    }
+
+    [Fact]
+    public void PileMoveLocalMovementAndRotateMoveBackAndForth()
+    {
+        Game.Reset();
+        var pile = Game.Obj("Pile").On();
+        pile.Add<PileMove>(p => p.ToPosition = new Vector3(4, 5, 0)).speed = 2;
+        var parent = Game.Obj("Parent", at: new Vector3(0, 3, 0)).On();
+        var local = Game.Obj("Part", parent: parent.transform);
+        local.Add<LocalMovement>(m => (m.ToPosition, m.speed) = (new Vector3(4, 7, 0), 2));
+        var spin = Game.Obj("Spin").On();
+        spin.Add<Rotate>().speed = 90;
+        Game.Run(1);
+        Assert.Equal(90, spin.transform.eulerAngles.y, 0.5);
+        Game.Run(0.9f);
+        Assert.Equal(new Vector3(3.8f, 0, 0), pile.transform.position);
+        Assert.Equal(new Vector3(3.8f, 0, 0), local.transform.localPosition);
+        Game.Run(1.1f);
+        Assert.InRange(pile.transform.position.x, 1, 3);
+        Assert.Equal(pile.transform.position, local.transform.localPosition);
+    }
+
+    [Fact]
+    public void PushedBoxCarvesTheNavMeshWhileItMovesInContact()
+    {
+        Game.Reset();
+        var box = Game.Block("Box", Vector3.zero);
+        var body = box.Add<Rigidbody>();
+        var carve = box.Add<NavMeshObstacle>();
+        carve.enabled = false;
+        box.Add<RigidBox>();
+        Game.Block("Player", new Vector3(0.9f, 0, 0), body: true);
+        body.velocity = new Vector3(-0.5f, 0, 0);
+        Game.Run(0.06f);
+        Assert.True(carve.enabled);
+        Game.Run(0.5f);
+        Assert.False(carve.enabled);
+    }
+
+    [Fact]
+    public void LightShieldAttachesGrowsShrinksAndGivesTheColliderBack()
+    {
+        Game.Reset();
+        var g = Game.Obj("Shield");
+        g.Add<SphereCollider>().isTrigger = true;
+        var carve = g.Add<NavMeshObstacle>();
+        carve.enabled = false;
+        var ps = g.Add<ParticleSystem>(p => p.shapeRadius = 0.1f);
+        g.Add<LightShield>();
+        g.On();
+        Game.Run(2.1f);
+        Assert.True(ps.emission.rate.constant >= 150);
+        var orb = Game.Block("Player", new Vector3(3, 0, 0), body: true);
+        orb.GetComponent<Rigidbody>().isKinematic = false;
+        orb.GetComponent<Rigidbody>().velocity = new Vector3(-3, 0, 0);
+        Game.Run(0.7f);
+        Assert.Equal(orb.transform, g.transform.parent);
+        Assert.True(orb.GetComponent<Collider>().isTrigger && carve.enabled && !g.GetComponent<Collider>().enabled);
+        Assert.Equal(1, LightShield.activeFields);
+        Game.Run(1);
+        Assert.True(ps.shape.radius >= 1);
+        Game.Run(8);
+        Assert.False(g);
+        Assert.False(orb.GetComponent<Collider>().isTrigger);
+        Assert.Equal(0, LightShield.activeFields);
+    }
+
+    [Fact]
+    public void HardcoreTimerDrainsAndTheOrbDiesOfTimeOut()
+    {
+        Game.Reset();
+        Menu.useTimer = true;
+        Hardcore timer = null;
+        Game.LevelScene(5, p =>
+        {
+            var view = Game.Obj("View", parent: p.transform);
+            view.Add<MeshFilter>();
+            timer = p.Timer.Add<Hardcore>(h => (h.speed, h.p, h.l, h.CircleTime) = (2, p, p.l, p.Timer.Add<Image>()));
+            timer.fov = view.Add<FieldOfView>(f => (f.viewRadius, f.viewAngle, f.meshResolution, f.viewMeshFilter) = (6, 360, 0.1f, view.GetComponent<MeshFilter>()));
+            timer.ShadowBorder = Game.Obj("Border", parent: p.transform).Add<SpriteRenderer>();
+        });
+        Game.Run(2);
+        Assert.Equal(0.5, timer.CircleTime.fillAmount, 0.02);
+        Assert.Equal(3.25, timer.fov.viewRadius, 0.1);
+        Assert.Equal(10 - 13.75, timer.l.range, 0.3);
+        Assert.Equal(1 - 1.125, timer.ShadowBorder.transform.localScale.x, 0.03);
+        Game.Run(2);
+        Assert.False(timer.p.alive);
+        Assert.Equal(1, GameObject.FindGameObjectWithTag("LevelManager").GetComponent<LevelManager>().failCount);
+    }
+}
