@@ -177,4 +177,80 @@ public class PartsTests
         Assert.False(timer.p.alive);
         Assert.Equal(1, GameObject.FindGameObjectWithTag("LevelManager").GetComponent<LevelManager>().failCount);
     }
+
+    static T Viewer<T>(Action<T> set = null) where T : MonoBehaviour
+    {
+        var g = Game.Obj("View");
+        g.Add<MeshFilter>();
+        var v = g.Add<T>(set);
+        g.On();
+        return v;
+    }
+
+    [Fact]
+    public void FieldOfViewFansToObstaclesWithSharpEdgesAndEcoModesTuneResolution()
+    {
+        Game.Reset();
+        Game.Block("Obstacle", new Vector3(0, 0, 3));
+        var fov = Viewer<FieldOfView>(f => (f.viewRadius, f.viewAngle, f.meshResolution, f.edgeResolveIterations, f.edgeDstThreshold, f.obstacleMask, f.viewMeshFilter) =
+            (5, 90, 1, 6, 0.5f, -1, f.GetComponent<MeshFilter>()));
+        Host.Frame();
+        var v = fov.viewMeshFilter.mesh.vertices;
+        Assert.Equal(Vector3.zero, v[0]);
+        Assert.Equal(91 + 1 + 4, v.Length);
+        Assert.Equal(3 * (v.Length - 2), fov.viewMeshFilter.mesh.triangles.Length);
+        Assert.Contains(v, p => Mathf.Abs(p.z - 2.5f) < 1e-3 && Mathf.Abs(p.x) > 0.49f);
+        Assert.Contains(v, p => Mathf.Abs(p.magnitude - 5) < 1e-3 && Mathf.Abs(p.x) < 1);
+
+        var eco = Viewer<FieldOfView>(f => (f.viewRadius, f.viewAngle, f.meshResolution, f.StartWihEco, f.viewMeshFilter) = (5, 90, 1, true, f.GetComponent<MeshFilter>()));
+        var pivots = Viewer<FieldOfView>(f => (f.viewRadius, f.viewAngle, f.meshResolution, f.viewMeshFilter) = (5, 90, 1, f.GetComponent<MeshFilter>()));
+        Host.Frame();
+        pivots.EcoMode();
+        Assert.Equal((2f, 3.5f), (eco.meshResolution, pivots.meshResolution));
+    }
+
+    [Fact]
+    public void ShadowKeepsTheObstacleCornersTheOrbSees()
+    {
+        Game.Reset();
+        Game.Block("Obstacle", new Vector3(2, 0, 0));
+        var shadow = Viewer<Shadow>();
+        Host.Frame();
+        var v = shadow.GetComponent<MeshFilter>().mesh.vertices;
+        Assert.Equal(new Vector3(-7, 0, -7), v[1]);
+        Assert.Equal(new[] { new Vector3(1.5f, 0, 0.5f), new Vector3(1.5f, 0, -0.5f) }, v.Skip(9).Where(p => p != Vector3.zero));
+    }
+
+    [Fact]
+    public void TriangulatorClipsEarsInEitherWinding()
+    {
+        var ell = new[] { (0, 0), (2, 0), (2, 1), (1, 1), (1, 2), (0, 2) }.Select(p => new Vector2(p.Item1, p.Item2)).ToArray();
+        foreach (var poly in new[] { ell, ell.Reverse().ToArray() })
+        {
+            int[] t = new Triangulator(poly).Triangulate();
+            Assert.Equal(12, t.Length);
+            float area = 0;
+            for (int i = 0; i < t.Length; i += 3)
+            {
+                Vector2 a = poly[t[i]], b = poly[t[i + 1]], c = poly[t[i + 2]];
+                area += Mathf.Abs((b.x - a.x) * (c.y - a.y) - (b.y - a.y) * (c.x - a.x)) / 2;
+            }
+            Assert.Equal(3, area, 0.001);
+        }
+        Assert.Empty(new Triangulator(ell.Take(2).ToArray()).Triangulate());
+    }
+
+    [Fact]
+    public void TallScreenGetsOrthographicSizeEight()
+    {
+        foreach (var (w, h, size) in new[] { (1125, 2436, 8f), (1080, 1920, 5f) })
+        {
+            Game.Reset();
+            (Host.screenWidth, Host.screenHeight) = (w, h);
+            var cam = Game.Cam();
+            cam.gameObject.Add<IphoneXChecker>();
+            Host.Frame();
+            Assert.Equal(size, cam.orthographicSize);
+        }
+    }
 }
