@@ -188,11 +188,12 @@ public static class Game
     }
 
     // A level as the game reaches it: through LevelSelect, which fills LevelManager's levels; the
-    // scene (camera, key, exit door, GameManager, orb) is built again on every load of a level.
+    // scene (camera, key, exit door, GameManager, orb) is built again on every load of a level or
+    // of Infinity.
     public static GameManager LevelScene(int n, Action<Player> orb = null)
     {
         LevelSelectScene();
-        Host.sceneBuilder = name => { if (int.TryParse(name, out _)) BuildLevel(orb); };
+        Host.sceneBuilder = name => { if (name != "Menu" && name != "LevelSelect") BuildLevel(orb); };
         Host.Open(n.ToString());
         return GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
     }
