@@ -27,8 +27,6 @@ namespace UnityEngine
         {
             if (o is GameObject g)
                 g.DestroyNow();
-            else if (o is Component c && !c.destroyed)
-                c.gameObject.RemoveComponent(c);
             else if (o is not null)
                 o.destroyed = true;
         }
@@ -81,9 +79,6 @@ namespace UnityEngine
             all.Add(this);
         }
 
-        public GameObject() : this("New Game Object") { }
-
-        public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -156,14 +151,6 @@ namespace UnityEngine
         {
             foreach (var m in components.OfType<MonoBehaviour>().ToList())
                 m.Message(methodName, value);
-        }
-
-        internal void RemoveComponent(Component c)
-        {
-            if (c is MonoBehaviour m && activeInHierarchy)
-                m.Deactivate();
-            c.destroyed = true;
-            components.Remove(c);
         }
 
         internal void DestroyNow()

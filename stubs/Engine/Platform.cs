@@ -25,9 +25,9 @@ namespace UnityEngine
         public static int height => Host.screenHeight;
     }
 
-    public enum SystemLanguage { Chinese = 6, English = 10, Russian = 30 }
+    public enum SystemLanguage { English = 10, Russian = 30 }
 
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
     public static class Application
     {
