@@ -47,7 +47,7 @@ namespace UnityEngine
         static readonly ConcurrentDictionary<(Type, string), MethodInfo> methods = new ConcurrentDictionary<(Type, string), MethodInfo>();
         [NonSerialized] internal bool awoken, started, live;
 
-        internal bool Message(string name, object arg = null)
+        internal void Message(string name, object arg = null)
         {
             MethodInfo m = methods.GetOrAdd((GetType(), name), k =>
             {
@@ -58,7 +58,7 @@ namespace UnityEngine
                 return null;
             });
             if (m == null)
-                return false;
+                return;
             try
             {
                 m.Invoke(this, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 0 ? null : new[] { arg }, null);
@@ -68,7 +68,6 @@ namespace UnityEngine
                 // As in the engine, an exception in a message is logged and the frame goes on.
                 Host.Error(e);
             }
-            return m != null;
         }
 
         internal void Activate()

@@ -31,19 +31,13 @@ namespace UnityEngine
                 o.destroyed = true;
         }
 
-        public static void DontDestroyOnLoad(Object o)
-        {
-            GameObject g = o as GameObject ?? (o as Component)?.gameObject;
-            if (g != null)
-                g.keep = true;
-        }
+        public static void DontDestroyOnLoad(GameObject g) => g.keep = true;
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
-            GameObject source = original as GameObject ?? (original as Component).gameObject;
             var map = new Dictionary<Object, Object>();
-            GameObject clone = source.Clone(null, map);
-            clone.name = source.name + "(Clone)";
+            GameObject clone = original.Clone(null, map);
+            clone.name = original.name + "(Clone)";
             foreach (var pair in map)
                 if (pair.Key is Component c && c is not Transform)
                     GameObject.CopyFields(c, (Component)pair.Value, map);
@@ -51,7 +45,7 @@ namespace UnityEngine
             clone.transform.rotation = rotation;
             // The clone starts like a new object.
             clone.SetActive(true);
-            return (T)map[original];
+            return clone;
         }
     }
 

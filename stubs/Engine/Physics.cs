@@ -192,15 +192,14 @@ namespace UnityEngine
                     r.velocity = r.velocity * Math.Max(0, 1 - r.drag * dt);
                     r.transform.position += r.velocity * dt;
                 }
-            var list = Colliders();
+            var list = Colliders().Select(c => (c, body: c.attachedRigidbody, box: c.bounds)).ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < list.Count; i++)
                 for (int j = i + 1; j < list.Count; j++)
                 {
-                    Collider a = list[i], b = list[j];
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-                    if ((ra != null || rb != null) && ra != rb && a.bounds.Intersects(b.bounds))
-                        now.Add((a, b));
+                    var (a, b) = (list[i], list[j]);
+                    if ((a.body != null || b.body != null) && a.body != b.body && a.box.Intersects(b.box))
+                        now.Add((a.c, b.c));
                 }
             foreach (var p in now)
                 Send(p, contacts.Contains(p) ? "Stay" : "Enter");
