@@ -60,6 +60,11 @@ public static class Game
 
     public static void Run(float seconds) => Host.Run(seconds);
 
+    // The objects the jobs look at, found by tag as the game finds them.
+    public static LevelManager Lm => GameObject.FindGameObjectWithTag("LevelManager")?.GetComponent<LevelManager>();
+    public static GameManager Gm => GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+    public static GameObject Player => GameObject.FindGameObjectWithTag("Player");
+
     [DllImport("libc")] static extern int dup(int fd);
     [DllImport("libc")] static extern int dup2(int fd, int to);
 
@@ -171,7 +176,7 @@ public static class Game
     public static LevelSelect LevelSelectScene()
     {
         Host.Open("LevelSelect");
-        var lm = GameObject.FindGameObjectWithTag("LevelManager")?.GetComponent<LevelManager>() ?? Managers();
+        var lm = Lm ?? Managers();
         foreach (int i in Enumerable.Range(1, 48).OrderBy(i => i % 7))
         {
             var b = Obj(i.ToString(), "Level");
@@ -195,7 +200,7 @@ public static class Game
         LevelSelectScene();
         Host.sceneBuilder = name => { if (name != "Menu" && name != "LevelSelect") BuildLevel(orb); };
         Host.Open(n.ToString());
-        return GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+        return Gm;
     }
 
     static void BuildLevel(Action<Player> orb)
@@ -228,5 +233,17 @@ public static class Game
         if (body)
             g.Add<Rigidbody>().isKinematic = true;
         return g.On();
+    }
+
+    // A dark soul: collider, kinematic body, agent, glow and death burst; inactive until On().
+    public static GameObject Enemy(Vector3 at)
+    {
+        var g = Obj("Enemy", "Enemy", at);
+        g.Add<BoxCollider>();
+        g.Add<Rigidbody>().isKinematic = true;
+        g.Add<NavMeshAgent>().speed = 1;
+        Obj("Glow", parent: g.transform).Add<ParticleSystem>();
+        g.Add<Enemy>(x => x.particles = Obj("Burst"));
+        return g;
     }
 }

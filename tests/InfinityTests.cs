@@ -10,19 +10,14 @@ public class InfinityTests
     {
         Game.LevelScene(5);
         Host.Open("Infinity");
-        var enemy = Game.Obj("Enemy", "Enemy");
-        enemy.Add<BoxCollider>();
-        enemy.Add<Rigidbody>().isKinematic = true;
-        enemy.Add<NavMeshAgent>();
-        Game.Obj("Glow", parent: enemy.transform).Add<ParticleSystem>();
-        enemy.Add<Enemy>(e => e.particles = Game.Obj("Burst"));
+        var enemy = Game.Enemy(Vector3.zero);
         var shield = Game.Obj("Shield");
         shield.Add<SphereCollider>().isTrigger = true;
         shield.Add<NavMeshObstacle>();
         shield.Add<ParticleSystem>();
         shield.Add<LightShield>();
         var g = Game.Obj("Spawner");
-        var s = g.Add<InfinitySpawner>(x => (x.tt, x.LName, x.Enemy, x.LightShieldP, x.EPosition, x.LSPosition) = (GameObject.FindGameObjectWithTag("Player").transform, g.Add<Text>(), enemy, shield,
+        var s = g.Add<InfinitySpawner>(x => (x.tt, x.LName, x.Enemy, x.LightShieldP, x.EPosition, x.LSPosition) = (Game.Player.transform, g.Add<Text>(), enemy, shield,
             new[] { Game.Obj("E", at: new Vector3(0, 0, 9)).transform }, new[] { Game.Obj("L", at: new Vector3(-9, 0, 0)).transform }));
         g.On();
         return s;

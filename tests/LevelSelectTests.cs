@@ -5,8 +5,6 @@ using Xunit;
 
 public class LevelSelectTests
 {
-    static LevelManager Lm => GameObject.FindGameObjectWithTag("LevelManager").GetComponent<LevelManager>();
-
     [Fact]
     public void IconsShowOpenedCompletedAndLockedLevelsInOrder()
     {
@@ -14,7 +12,7 @@ public class LevelSelectTests
         var data = Game.Managers().gamedata.data.levelsData;
         data[0].completed = data[1].opened = true;
         Game.LevelSelectScene();
-        var levels = Lm.levels;
+        var levels = Game.Lm.levels;
         Assert.Equal(Enumerable.Range(1, 48).Select(i => i.ToString()), levels.Select(l => l.LevelObj.name));
         Assert.True(levels[0].complete.enabled && levels[0].text.color == Color.black);
         Assert.True(!levels[1].complete.enabled && levels[1].text.color == Color.white);
@@ -51,7 +49,7 @@ public class LevelSelectTests
         s.LoadLevel(7);
         s.UnlockLevelByAd();
         Assert.Contains("SuperSDK.video YOUR_VIDEO_AD_ID", Host.log);
-        Lm.ADCallBack();
+        Game.Lm.ADCallBack();
         Assert.Single(s.GetComponent<Animator>().triggers);
         Game.Run(0.6f);
         Assert.Equal("7", SceneManager.GetActiveScene().name);

@@ -7,21 +7,7 @@ using Xunit;
 
 public class LevelTests
 {
-    static GameObject Orb => GameObject.FindGameObjectWithTag("Player");
-    static LevelManager Lm => GameObject.FindGameObjectWithTag("LevelManager").GetComponent<LevelManager>();
-    static Animator Anim => GameObject.FindGameObjectWithTag("GameManager").GetComponent<Animator>();
-
-    public static Enemy MakeEnemy(Vector3 at)
-    {
-        var g = Game.Obj("Enemy", "Enemy", at);
-        g.Add<BoxCollider>();
-        g.Add<Rigidbody>().isKinematic = true;
-        g.Add<NavMeshAgent>().speed = 1;
-        Game.Obj("Glow", parent: g.transform).Add<ParticleSystem>();
-        var e = g.Add<Enemy>(x => x.particles = Game.Obj("Burst"));
-        g.On();
-        return e;
-    }
+    static Animator Anim => Game.Gm.GetComponent<Animator>();
 
     [Fact]
     public void TouchRightButtonAndAxesSteerTheOrb()
@@ -33,18 +19,18 @@ public class LevelTests
         Host.mouseHeld[0] = true;
         Host.mousePosition = new Vector3(540, 576, 0);
         Host.Run(0.06f);
-        Assert.InRange(Orb.GetComponent<Rigidbody>().velocity.z, -1f, -0.1f);
+        Assert.InRange(Game.Player.GetComponent<Rigidbody>().velocity.z, -1f, -0.1f);
         Game.Run(2);
-        Assert.Equal(-2, Orb.transform.position.z, 0.2);
+        Assert.Equal(-2, Game.Player.transform.position.z, 0.2);
         Host.mouseHeld[0] = false;
         Host.mouseDown[1] = true;
         Host.mousePosition = new Vector3(924, 576, 0);
         Game.Run(2);
-        Assert.Equal(2, Orb.transform.position.x, 0.2);
+        Assert.Equal(2, Game.Player.transform.position.x, 0.2);
         Host.mouseDown[1] = true;
         Host.axes["Horizontal"] = -1;
         Game.Run(1);
-        Assert.True(Orb.transform.position.x < -1);
+        Assert.True(Game.Player.transform.position.x < -1);
     }
 
     [Fact]
@@ -60,7 +46,7 @@ public class LevelTests
         Assert.True(door.GetComponent<Collider>().enabled);
         Game.Run(3);
         Assert.True(door.GetComponentInChildren<Projector>().fieldOfView >= 28);
-        Assert.Equal(6, Orb?.transform.position.x ?? 6, 0.5);
+        Assert.Equal(6, Game.Player?.transform.position.x ?? 6, 0.5);
         Assert.Contains("next", Anim.triggers);
         Game.Reset(keepSave: true);
         var data = Game.Managers().gamedata.data.levelsData;
@@ -77,14 +63,14 @@ public class LevelTests
         Host.Frame();
         Assert.Equal("6", SceneManager.GetActiveScene().name);
         Host.Frame();
-        GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>().RestartLevel();
+        Game.Gm.RestartLevel();
         Host.Frame();
         Assert.Equal("6", SceneManager.GetActiveScene().name);
         Host.Frame();
-        Lm.failCount = 2;
-        GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>().BackToMenu();
+        Game.Lm.failCount = 2;
+        Game.Gm.BackToMenu();
         Host.Frame();
-        Assert.Equal(("LevelSelect", 0), (SceneManager.GetActiveScene().name, Lm.failCount));
+        Assert.Equal(("LevelSelect", 0), (SceneManager.GetActiveScene().name, Game.Lm.failCount));
     }
 
     [Fact]
@@ -94,27 +80,27 @@ public class LevelTests
         var gm = Game.LevelScene(5);
         Game.Block("Spike", Vector3.zero);
         Host.Frame();
-        Assert.True(Orb.GetComponent<Rigidbody>().isKinematic && !Orb.GetComponent<Collider>().enabled);
+        Assert.True(Game.Player.GetComponent<Rigidbody>().isKinematic && !Game.Player.GetComponent<Collider>().enabled);
         Assert.NotNull(GameObject.Find("Burst(Clone)"));
         Game.Run(1);
-        Assert.Equal(1, Lm.failCount);
+        Assert.Equal(1, Game.Lm.failCount);
         Assert.True(gm.WatchIcon.gameObject.activeSelf && !gm.tips1.activeSelf);
         Assert.Contains("retry", Anim.triggers);
 
-        Lm.failCount = 2;
+        Game.Lm.failCount = 2;
         gm.RestartLevel();
         Host.Frame();
-        gm = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+        gm = Game.Gm;
         Audio.Instance.SwitchMusicClip();
         Game.Block("Enemy", Vector3.zero);
         Game.Run(0.2f);
-        Assert.Equal(1, Orb.GetComponent<Rigidbody>().drag);
-        Assert.True(Orb.GetComponent<Light>().range < 10);
+        Assert.Equal(1, Game.Player.GetComponent<Rigidbody>().drag);
+        Assert.True(Game.Player.GetComponent<Light>().range < 10);
         Game.Run(1);
-        Assert.True(Lm.failCount == 3 && gm.tips1.activeSelf && gm.tips2.activeSelf);
+        Assert.True(Game.Lm.failCount == 3 && gm.tips1.activeSelf && gm.tips2.activeSelf);
         Assert.DoesNotContain(Host.log, l => l.StartsWith("SuperSDK.instl"));
         Assert.Equal("normal", Audio.Instance.GetComponent<AudioSource>().clip.name);
-        Lm.failCount = 3;
+        Game.Lm.failCount = 3;
         gm.Fail();
         Assert.Contains("SuperSDK.instl YOUR_INTERSTITIAL_AD_ID", Host.log);
     }
@@ -128,9 +114,9 @@ public class LevelTests
         gm.Skip();
         Assert.Contains("SuperSDK.video YOUR_VIDEO_AD_ID", Host.log);
         Assert.Equal(new[] { "skip" }, Anim.triggers);
-        Lm.ADCallBack();
+        Game.Lm.ADCallBack();
         Assert.Single(Anim.triggers);
-        Lm.gamedata.data.levelsData[5].opened = true;
+        Game.Lm.gamedata.data.levelsData[5].opened = true;
         Host.log.Clear();
         gm.Skip();
         Assert.Equal(2, Anim.triggers.Count);
@@ -147,7 +133,7 @@ public class LevelTests
         Assert.Contains("frestart", Anim.triggers);
         gm.RestartLevel();
         Host.Frame();
-        var hint = Orb.GetComponent<Player>().TooltipPath;
+        var hint = Game.Player.GetComponent<Player>().TooltipPath;
         Assert.True(hint.activeSelf && hint.transform.parent == null);
         Game.Run(1.8f);
         Assert.Equal(50, hint.GetComponent<ParticleSystem>().emission.rate.constant, 0);
@@ -156,9 +142,9 @@ public class LevelTests
         Assert.Equal(new Vector3(6, 1, 0), hint.GetComponent<NavMeshAgent>().destination);
         Game.Run(4);
         Assert.False(hint.activeSelf || hint.GetComponent<ParticleSystem>().emission.enabled);
-        GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>().RestartLevel();
+        Game.Gm.RestartLevel();
         Host.Frame();
-        Assert.False(Orb.GetComponent<Player>().TooltipPath.activeSelf);
+        Assert.False(Game.Player.GetComponent<Player>().TooltipPath.activeSelf);
     }
 
     [Fact]
@@ -166,13 +152,13 @@ public class LevelTests
     {
         Game.Reset();
         Game.LevelScene(5);
-        var e = MakeEnemy(new Vector3(0, 0, 5.5f));
+        var e = Game.Enemy(new Vector3(0, 0, 5.5f)).On().GetComponent<Enemy>();
         var agent = e.GetComponent<NavMeshAgent>();
         var music = Audio.Instance.GetComponent<AudioSource>();
         Game.Run(0.2f);
         Assert.Equal(new Vector3(0, 0, 0), agent.destination);
         Game.Run(0.2f);
-        Assert.Equal(Orb.transform.position, agent.destination);
+        Assert.Equal(Game.Player.transform.position, agent.destination);
         Assert.StartsWith("danger", music.clip.name);
         Game.Block("Obstacle", new Vector3(0, 0, 2));
         Game.Run(2.2f);
@@ -183,11 +169,11 @@ public class LevelTests
         Assert.False(e.gameObject.activeSelf);
         Assert.NotNull(GameObject.Find("Burst(Clone)"));
 
-        e = MakeEnemy(new Vector3(4, 0, -3));
+        e = Game.Enemy(new Vector3(4, 0, -3)).On().GetComponent<Enemy>();
         agent = e.GetComponent<NavMeshAgent>();
         Game.Run(0.5f);
-        Assert.Equal(Orb.transform.position, agent.destination);
-        Game.Block("Enemy", Orb.transform.position);
+        Assert.Equal(Game.Player.transform.position, agent.destination);
+        Game.Block("Enemy", Game.Player.transform.position);
         Game.Run(2.2f);
         Assert.Equal(0.25f, agent.speed);
     }
@@ -198,15 +184,15 @@ public class LevelTests
         Game.Reset();
         Menu.Retro = true;
         var gm = Game.LevelScene(5);
-        Lm.SetSettingsKey("EffectsDisable", false);
+        Game.Lm.SetSettingsKey("EffectsDisable", false);
         for (int level = 0; level < 4; level++)
         {
             Host.Run(3.5f, 0.05f);
             var cam = Camera.main;
             Assert.True(cam.GetComponent<Colorful.Pixelate>().enabled);
             Assert.False(cam.GetComponent<Antialiasing>().enabled || cam.GetComponent<BloomOptimized>().enabled || cam.allowHDR);
-            Assert.Equal(level == 3, Lm.GetSettingsKey("EffectsDisable"));
-            GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>().RestartLevel();
+            Assert.Equal(level == 3, Game.Lm.GetSettingsKey("EffectsDisable"));
+            Game.Gm.RestartLevel();
             Host.Frame();
         }
         Assert.True(Menu.DisableEffects);

@@ -30,14 +30,14 @@ public class PartsTests
         var absorbed = MakeLaser(new Vector3(10, 0, -25), 0);
         Game.Block("Obstacle", new Vector3(20, 0, -22));
         var headOn = MakeLaser(new Vector3(20, 0, -25), 0);
-        var enemy = LevelTests.MakeEnemy(new Vector3(30, 0, -22));
+        var enemy = Game.Enemy(new Vector3(30, 0, -22)).On();
         MakeLaser(new Vector3(30, 0, -25), 0);
         Host.Frame();
         Assert.Equal(10, Beam(zigzag).Length);
         Assert.Equal(new Vector3(-1.5f, 0, -20.5f), Beam(zigzag)[6]);
         Assert.Equal(new Vector3(10, 0, -22.5f), Beam(absorbed).Last());
         Assert.Equal(4, Beam(headOn).Length);
-        Assert.False(enemy.gameObject.activeSelf);
+        Assert.False(enemy.activeSelf);
 
         zigzag.ChangeState();
         Game.Run(0.2f);
@@ -48,7 +48,7 @@ public class PartsTests
 
         MakeLaser(new Vector3(0, 0, -3), 0);
         Game.Run(1);
-        Assert.Equal(1, GameObject.FindGameObjectWithTag("LevelManager").GetComponent<LevelManager>().failCount);
+        Assert.Equal(1, Game.Lm.failCount);
     }
 
     [Fact]
@@ -175,7 +175,7 @@ public class PartsTests
         Assert.Equal(1 - 1.125, timer.ShadowBorder.transform.localScale.x, 0.03);
         Game.Run(2);
         Assert.False(timer.p.alive);
-        Assert.Equal(1, GameObject.FindGameObjectWithTag("LevelManager").GetComponent<LevelManager>().failCount);
+        Assert.Equal(1, Game.Lm.failCount);
     }
 
     static T Viewer<T>(Action<T> set = null) where T : MonoBehaviour

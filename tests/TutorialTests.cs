@@ -5,7 +5,6 @@ using Xunit;
 
 public class TutorialTests
 {
-    static GameObject Orb => GameObject.FindGameObjectWithTag("Player");
     static Transform At(float x, float z) => Game.Obj("Point", at: new Vector3(x, 0, z)).transform;
 
     [Fact]
@@ -27,16 +26,16 @@ public class TutorialTests
         t.SetPosition();
         Assert.Equal(0.2f, t.SwipeSlider.value);
         Game.Run(2);
-        Assert.Equal(-1, Orb.transform.position.x, 0.2);
+        Assert.Equal(-1, Game.Player.transform.position.x, 0.2);
         Assert.Equal((0f, 1f), (t.Arrows[1].color.a, t.Arrows[2].color.a));
         t.SwipeSlider.value = 0.8f;
         t.SetPosition();
         Game.Run(4);
-        Assert.Equal(-2, Orb.transform.position.x, 0.2);
+        Assert.Equal(-2, Game.Player.transform.position.x, 0.2);
         Assert.True(!t.SwipeIm.enabled && t.TapIm.enabled && t.TapIm.color.a > 0.5f && t.Arrows.All(a => a.color.a == 0));
         t.GoToExit();
         Game.Run(3);
-        Assert.Equal(-2, Orb.transform.position.z, 0.2);
+        Assert.Equal(-2, Game.Player.transform.position.z, 0.2);
         Assert.Equal(0, t.TapIm.color.a);
         t.HideFirstSwipeTut();
         Game.Run(3);
@@ -112,11 +111,11 @@ public class TutorialTests
         z = Zone(TutorialZone.Level.Level1);
         Assert.False(z.TutorailPage.activeSelf);
         z.SwitchI();
-        Assert.True(z.TutorailPage.activeSelf && !Orb.GetComponent<Player>().enabled);
+        Assert.True(z.TutorailPage.activeSelf && !Game.Player.GetComponent<Player>().enabled);
         z.SwitchI();
         Assert.Contains("Close", z.TutorailPage.GetComponent<Animator>().triggers);
         Game.Run(0.6f);
-        Assert.True(!z.TutorailPage.activeSelf && Orb.GetComponent<Player>().enabled);
+        Assert.True(!z.TutorailPage.activeSelf && Game.Player.GetComponent<Player>().enabled);
 
         z = Zone(TutorialZone.Level.ChangeDifficulty);
         Assert.True(z.TutorailPage.activeSelf && !z.SkipIm.enabled);
@@ -124,7 +123,7 @@ public class TutorialTests
         GameManager.fails = 7;
         z = Zone(TutorialZone.Level.ChangeDifficulty);
         Assert.Equal(TutorialZone.Level.SkipInfo, z.TutorialForLevel);
-        Assert.True(z.SkipIm.enabled && z.TutorailPage.activeSelf && Orb.GetComponent<Player>().enabled);
+        Assert.True(z.SkipIm.enabled && z.TutorailPage.activeSelf && Game.Player.GetComponent<Player>().enabled);
         GameManager.fails = 0;
         Menu.EnemySpeed = 3.5f;
         Assert.StartsWith("You can skip level", Zone(TutorialZone.Level.ChangeDifficulty).t.text);
