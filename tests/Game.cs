@@ -15,7 +15,7 @@ using Xunit;
 
 public static class Game
 {
-    static readonly string Save = Path.Combine(Path.GetTempPath(), "lastlight-tests");
+    static readonly string Save = Path.Combine(Path.GetTempPath(), "game-tests");
     // The game's statics as they are before anything runs.
     static readonly (FieldInfo, object)[] statics = typeof(LevelManager).Assembly.GetTypes()
         .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
