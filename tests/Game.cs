@@ -26,7 +26,7 @@ public static class Game
         Host.Reset();
         foreach (var (f, v) in statics)
             f.SetValue(null, v);
-        SuperSDK.failingLogins = 0;
+        SuperSDK.failingLogins = SuperSDK.closedVideos = 0;
         if (!keepSave && Directory.Exists(Save))
             Directory.Delete(Save, true);
         Host.dataPath = Save;

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Component, Behaviour and MonoBehaviour: messages called by
-// reflection, the life cycle (Awake, OnEnable, Start, OnDisable), coroutines and Invoke.
+// reflection, the life cycle (Awake, OnEnable, Start, OnDisable, OnDestroy), coroutines and Invoke.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;

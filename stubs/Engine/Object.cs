@@ -155,6 +155,8 @@ namespace UnityEngine
                 child.gameObject.DestroyNow();
             if (activeInHierarchy)
                 HierarchyChanged(false);
+            foreach (var m in components.OfType<MonoBehaviour>().Where(m => m.awoken).ToList())
+                m.Message("OnDestroy");
             destroyed = true;
             foreach (var c in components)
                 c.destroyed = true;

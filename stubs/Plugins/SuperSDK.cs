@@ -1,6 +1,7 @@
 // Stand-in for the ad and sign-in SDK, plain: it answers the named object through SendMessage, as
 // the native SDK does. Sign-in succeeds unless a test has asked for failures; the rewarded video
-// plays to its end; the interstitial is only logged; exit confirms and quits.
+// plays to its end unless a test has it closed early; the interstitial is only logged; exit
+// confirms and quits.
 using UnityEngine;
 
 namespace com.brirevio.ad
@@ -8,7 +9,7 @@ namespace com.brirevio.ad
     public class SuperSDK
     {
         static SuperSDK instance;
-        public static int failingLogins;
+        public static int failingLogins, closedVideos;
 
         public static SuperSDK getInstance() => instance ??= new SuperSDK();
 
@@ -29,7 +30,10 @@ namespace com.brirevio.ad
         public void video(string adId, string objectName)
         {
             Debug.Log("SuperSDK.video " + adId);
-            GameObject.Find(objectName)?.SendMessage("ADCallBack");
+            if (closedVideos > 0)
+                closedVideos--;
+            else
+                GameObject.Find(objectName)?.SendMessage("ADCallBack");
         }
 
         public void instl(string adId, string objectName) => Debug.Log("SuperSDK.instl " + adId);
