@@ -19,6 +19,7 @@ public class LightShield : MonoBehaviour
     /// ends.
     /// </summary>
     public static int activeFields = 0;
+    bool counted;
 
     void Start()
     {
@@ -52,6 +53,7 @@ public class LightShield : MonoBehaviour
         // Turns off this collider so the shield cannot trigger again after attaching.
         GetComponent<Collider>().enabled = false;
         activeFields++;
+        counted = true;
         while (s.radius < 1)
         {
             s.radius += Time.deltaTime;
@@ -71,9 +73,19 @@ public class LightShield : MonoBehaviour
             yield return null;
         }
         activeFields--;
+        counted = false;
         if (activeFields == 0)
             transform.parent.GetComponent<Collider>().isTrigger = false;
         Destroy(gameObject);
+    }
+
+    /// <summary>
+    /// A shield destroyed with its scene before it shrank gives back its count.
+    /// </summary>
+    void OnDestroy()
+    {
+        if (counted)
+            activeFields--;
     }
 
 

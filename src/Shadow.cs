@@ -69,9 +69,8 @@ public class Shadow : MonoBehaviour
 
     void Draw()
     {
-        // The array is fixed at 50: 9 fixed points plus up to 41 visible corners. More obstacle
-        // corners would overflow it.
-        verticles = new Vector3[50];
+        // 9 fixed points plus room for the four corners of every obstacle.
+        verticles = new Vector3[9 + Obstacles.Length * 4];
         verticles[0] = transform.position; //Игрок
         verticles[1] = new Vector3(t.position.x - viewRadius, yPos, t.position.z - viewRadius); //8 точек на угол, чтобы просчитывать их
         verticles[2] = new Vector3(t.position.x - viewRadius, yPos, t.position.z + viewRadius);
@@ -130,6 +129,7 @@ public class Shadow : MonoBehaviour
 
         viewMesh.Clear();
         viewMesh.vertices = verticles;
+        viewMesh.triangles = triangles;
         viewMesh.RecalculateNormals();
 
     }

@@ -137,6 +137,7 @@ public class PartsTests
         var ps = g.Add<ParticleSystem>(p => p.shapeRadius = 0.1f);
         g.Add<LightShield>();
         g.On();
+        var spare = UnityEngine.Object.Instantiate(g, new Vector3(0, 0, 20), Quaternion.identity);
         Game.Run(2.1f);
         Assert.True(ps.emission.rate.constant >= 150);
         var orb = Game.Block("Player", new Vector3(3, 0, 0), body: true);
@@ -151,6 +152,12 @@ public class PartsTests
         Game.Run(8);
         Assert.False(g);
         Assert.False(orb.GetComponent<Collider>().isTrigger);
+        Assert.Equal(0, LightShield.activeFields);
+
+        orb.transform.position = spare.transform.position;
+        Game.Run(0.1f);
+        Assert.Equal(1, LightShield.activeFields);
+        Host.Open("1");
         Assert.Equal(0, LightShield.activeFields);
     }
 
@@ -219,6 +226,14 @@ public class PartsTests
         var v = shadow.GetComponent<MeshFilter>().mesh.vertices;
         Assert.Equal(new Vector3(-7, 0, -7), v[1]);
         Assert.Equal(new[] { new Vector3(1.5f, 0, 0.5f), new Vector3(1.5f, 0, -0.5f) }, v.Skip(9).Where(p => p != Vector3.zero));
+        Assert.Equal(new[] { 0, 2, 1, 1, 2, 3 }, shadow.GetComponent<MeshFilter>().mesh.triangles);
+
+        Game.Reset();
+        for (int i = 0; i < 24; i++)
+            Game.Block("Obstacle", Quaternion.Euler(0, i * 15, 0) * new Vector3(0, 0, 5), size: new Vector3(0.4f, 1, 0.4f));
+        shadow = Viewer<Shadow>();
+        Host.Frame();
+        Assert.True(shadow.GetComponent<MeshFilter>().mesh.vertices.Skip(9).Count(p => p != Vector3.zero) > 41);
     }
 
     [Fact]
