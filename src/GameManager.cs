@@ -115,6 +115,15 @@ public class GameManager : MonoBehaviour
     {
         Player.died -= MakeScreenShoot;
     }
+    private void OnDestroy()
+    {
+        LevelManager.OnVideoShowed -= SkipAfterWatchingAd;
+        LevelManager.OnVideoShowed -= TooltipAfterAd;
+        if (rt != null)
+        {
+            Destroy(rt);
+        }
+    }
 
     IEnumerator SS()
     {
@@ -171,6 +180,7 @@ public class GameManager : MonoBehaviour
         {
             lm.VideoId = 3;
             // The handler unsubscribes itself, so one video leads to only one skip.
+            LevelManager.OnVideoShowed -= SkipAfterWatchingAd;
             LevelManager.OnVideoShowed += SkipAfterWatchingAd;
             lm.ShowVideo();
             return;
@@ -234,6 +244,7 @@ public class GameManager : MonoBehaviour
     public void RestartWithTooltip()
     {
         lm.VideoId = 2;
+        LevelManager.OnVideoShowed -= TooltipAfterAd;
         LevelManager.OnVideoShowed += TooltipAfterAd;
         lm.ShowVideo();
     }

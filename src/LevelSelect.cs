@@ -51,6 +51,7 @@ public class LevelSelect : MonoBehaviour
     public void UnlockLevelByAd()
     {
         lm.VideoId = 1;
+        LevelManager.OnVideoShowed -= AfterVideoWatch;
         LevelManager.OnVideoShowed += AfterVideoWatch;
         lm.ShowVideo();
     }
@@ -59,6 +60,11 @@ public class LevelSelect : MonoBehaviour
     public void Back()
     {
         StartCoroutine(Fade("Menu"));
+    }
+
+    void OnDestroy()
+    {
+        LevelManager.OnVideoShowed -= AfterVideoWatch;
     }
 
     IEnumerator Fade(string level)

@@ -1,3 +1,4 @@
+using com.brirevio.ad;
 using StandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -47,12 +48,24 @@ public class LevelSelectTests
         Game.Reset();
         var s = Game.LevelSelectScene();
         s.LoadLevel(7);
+        SuperSDK.closedVideos = 1;
+        s.UnlockLevelByAd();
         s.UnlockLevelByAd();
         Assert.Contains("SuperSDK.video YOUR_VIDEO_AD_ID", Host.log);
         Game.Lm.ADCallBack();
         Assert.Single(s.GetComponent<Animator>().triggers);
         Game.Run(0.6f);
         Assert.Equal("7", SceneManager.GetActiveScene().name);
+
+        s = Game.LevelSelectScene();
+        s.LoadLevel(9);
+        SuperSDK.closedVideos = 1;
+        s.UnlockLevelByAd();
+        Host.Open("Menu");
+        Game.Lm.ShowVideo();
+        Game.Run(0.6f);
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.False(Game.Lm.gamedata.data.levelsData[8].opened);
         Game.Reset(keepSave: true);
         Assert.True(Game.Managers().gamedata.data.levelsData[6].opened);
     }

@@ -1,3 +1,4 @@
+using com.brirevio.ad;
 using StandIn;
 using UnityEngine;
 using UnityEngine.AI;
@@ -111,6 +112,8 @@ public class LevelTests
         Game.Reset();
         var gm = Game.LevelScene(5);
         Host.Frame();
+        SuperSDK.closedVideos = 1;
+        gm.Skip();
         gm.Skip();
         Assert.Contains("SuperSDK.video YOUR_VIDEO_AD_ID", Host.log);
         Assert.Equal(new[] { "skip" }, Anim.triggers);
