@@ -70,7 +70,9 @@ public class LevelSelect : MonoBehaviour
     IEnumerator Fade(string level)
     {
         a.SetTrigger("Fade");
-        // Waits for the length of the current fade clip before switching scenes.
+        // Waits a frame for the animator to take the trigger, then for the fade clip's length
+        // before switching scenes.
+        yield return null;
         yield return new WaitForSeconds(a.GetCurrentAnimatorClipInfo(0)[0].clip.length);
         SceneManager.LoadScene(level);
     }

@@ -123,7 +123,9 @@ public class TutorialZone : MonoBehaviour {
     IEnumerator CloseTut()
     {
         a.SetTrigger("Close");
-        // Waits for the length of the clip playing on layer 0, which must have at least one clip.
+        // Waits a frame for the animator to take the trigger, then for the length of the Close
+        // clip playing on layer 0.
+        yield return null;
         AnimatorClipInfo[] c = a.GetCurrentAnimatorClipInfo(0);
         yield return new WaitForSeconds(c[0].clip.length);
         TutorailPage.SetActive(false);
