@@ -62,8 +62,7 @@ public class Audio : MonoBehaviour
         created = true;
         Instance = this;
         DontDestroyOnLoad(gameObject);
-        // -1 is SleepTimeout.NeverSleep, which keeps the screen awake.
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         a = GetComponent<AudioSource>();
     }
 

@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine's platform: Time, Screen, Application, Input (state set by the
-// host), PlayerPrefs kept in a file under the persistent data folder, JsonUtility (handed on to
-// Newtonsoft.Json), the inspector attributes, and plain Android bridge classes.
+// Stand-in for the Unity engine's platform: Time, Screen, SleepTimeout, Application, Input (state
+// set by the host), PlayerPrefs kept in a file under the persistent data folder, JsonUtility (handed
+// on to Newtonsoft.Json), the inspector attributes, and plain Android bridge classes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,6 +23,11 @@ namespace UnityEngine
         public static int sleepTimeout;
         public static int width => Host.screenWidth;
         public static int height => Host.screenHeight;
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
     }
 
     public enum SystemLanguage { English = 10, Russian = 30 }
