@@ -226,7 +226,7 @@ public class LevelManager : MonoBehaviour
     {
         char[] chars = array.ToCharArray();
         chars[id] = key ? '1' : '0';
-        return array = new string(chars);
+        return new string(chars);
     }
 
     private bool GetBoolKey(string array, int id)

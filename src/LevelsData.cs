@@ -16,9 +16,8 @@ public class LevelsData : ScriptableObject
             data.levelsData = new LevelsData.Data.levelData[48];
             for (int i = 0; i < data.levelsData.Length; i++) 
             {
-                // Only index 0 gets 1, so the first level alone starts opened.
-                var temp = (i == 0) ? 1 : 0;
-                data.levelsData [i] = new Data.levelData (i, false, temp == 1);
+                // Only the first level starts opened.
+                data.levelsData [i] = new Data.levelData (i, false, i == 0);
             }
             SaveData ();
         } 
