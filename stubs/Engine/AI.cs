@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's navigation: an agent moves straight toward its destination at
 // its speed each frame; no nav mesh is baked. An obstacle only keeps whether it is enabled.
-using System.Linq;
 
 namespace UnityEngine.AI
 {
@@ -20,7 +19,7 @@ namespace UnityEngine.AI
 
         internal static void StepAll(float dt)
         {
-            foreach (var a in GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<NavMeshAgent>()).ToList())
+            foreach (var a in GameObject.ActiveComponents<NavMeshAgent>())
                 if (a.enabled && a.moving)
                     a.transform.position = Vector3.MoveTowards(a.transform.position, a.destination, a.speed * dt);
         }

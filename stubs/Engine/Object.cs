@@ -80,6 +80,9 @@ namespace UnityEngine
         public static GameObject FindGameObjectWithTag(string tag) => all.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => all.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 
+        // The components of type T on every object active in the hierarchy.
+        internal static List<T> ActiveComponents<T>() => all.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToList();
+
         public T AddComponent<T>() where T : Component
         {
             if (typeof(Transform).IsAssignableFrom(typeof(T)))

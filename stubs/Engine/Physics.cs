@@ -181,12 +181,12 @@ namespace UnityEngine
         }
 
         static List<Collider> Colliders() =>
-            GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToList();
+            GameObject.ActiveComponents<Collider>().Where(c => c.enabled).ToList();
 
         // Moves the bodies, then sends the contact messages of the pairs that begin, last or end.
         internal static void Step(float dt)
         {
-            foreach (var r in GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToList())
+            foreach (var r in GameObject.ActiveComponents<Rigidbody>())
                 if (!r.isKinematic)
                 {
                     r.velocity = r.velocity * Math.Max(0, 1 - r.drag * dt);
