@@ -36,8 +36,7 @@ namespace StandIn
         internal static double time;
 
         static IEnumerable<MonoBehaviour> Running() =>
-            GameObject.all.ToList().SelectMany(g => g.components.OfType<MonoBehaviour>().ToList())
-                .Where(m => m.started && m.enabled && !m.destroyed && m.gameObject.activeInHierarchy);
+            GameObject.ActiveComponents<MonoBehaviour>().Where(m => m.started && m.enabled && !m.destroyed && m.gameObject.activeInHierarchy);
 
         public static void Frame(float dt = 0.02f)
         {
