@@ -13,7 +13,7 @@ namespace UnityEngine
         public bool allowHDR = true;
         public RenderTexture targetTexture;
 
-        public static Camera main => GameObject.all.Where(g => g.activeInHierarchy && g.tag == "MainCamera")
+        public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera")
             .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
 
         public void Render() { }
