@@ -90,7 +90,7 @@ public class FieldOfView : MonoBehaviour
         {
             StaticCubes = GameObject.FindGameObjectsWithTag("Obstacle");
             RigidCubes = GameObject.FindGameObjectsWithTag("Box");
-            // Static obstacles fill the first slots and rigid boxes follow them. FindClosest2
+            // Static obstacles fill the first slots and rigid boxes follow them. FindClosestCorner
             // depends on this order, because it refreshes only from index StaticCubes.Length
             // onward.
             Obstacles = new Box[RigidCubes.Length + StaticCubes.Length];
@@ -114,7 +114,7 @@ public class FieldOfView : MonoBehaviour
             // AllBounds[i*4+3].
             AllBounds = new Vector3[Obstacles.Length * 4];
             UpdateDynamicObastacles(0);
-            StartCoroutine(FindClosest2());
+            StartCoroutine(FindClosestCorner());
         }
     }
 
@@ -133,7 +133,7 @@ public class FieldOfView : MonoBehaviour
         }
     }
 
-    IEnumerator FindClosest2()
+    IEnumerator FindClosestCorner()
     {
         while (Eco)
         {
@@ -143,10 +143,10 @@ public class FieldOfView : MonoBehaviour
             float minDist = viewRadius;
             for (int i = 0; i < AllBounds.Length; i++)
             {
-                float dist2 = Vector3.Distance(t.position, AllBounds[i]);
-                if (dist2 < minDist)
+                float dist = Vector3.Distance(t.position, AllBounds[i]);
+                if (dist < minDist)
                 {
-                    minDist = dist2;
+                    minDist = dist;
                 }
             }
             if (minDist == viewRadius)
@@ -202,10 +202,10 @@ public class FieldOfView : MonoBehaviour
             float minDist = viewRadius;
             for (int i = 0; i < ObstaclesB.Length; i++)
             {
-                float dist2 = Vector3.Distance(t.position, ObstaclesB[i].position);
-                if (dist2 < minDist)
+                float dist = Vector3.Distance(t.position, ObstaclesB[i].position);
+                if (dist < minDist)
                 {
-                    minDist = dist2;
+                    minDist = dist;
                 }
             }
             // There is no clamp here. A pivot 4 units away gives 3 rays per degree. With no pivot
